@@ -85,7 +85,7 @@ namespace PicrossLib
 				_animations.Add(blackAnimation);
 			}
 
-			if (state == GameField.CellState.Empty)
+			if (state == GameField.CellState.None)
 			{
 				var blackAnimationInvert = new BlackAnimation(rect, _picrossGridElement) { Inverted = true };
 				blackAnimationInvert.Init();

@@ -11,6 +11,10 @@ namespace PicrossLib
         void OnPressed(TouchLocation touch);
         void OnReleased(TouchLocation touch);
         void OnMoved(TouchLocation touch);
+        IUserInputHandler NextHandler { set; }
+        void Draw(Microsoft.Xna.Framework.Graphics.SpriteBatch spriteBatch);
+        void Update(System.TimeSpan time, System.TimeSpan elapsedTime);
+        IUserInputHandler Than(IUserInputHandler h);
     }
 
     /// <summary>

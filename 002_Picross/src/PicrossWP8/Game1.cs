@@ -37,7 +37,6 @@ namespace PicrossWP8
             var synchronizationContext = new XnaSynchronizationContext();
 
             SynchronizationContext.SetSynchronizationContext(synchronizationContext);
-            SynchronizationContext.SetThreadStaticContext(synchronizationContext);
             Components.Add(synchronizationContext);
             Components.Add(_screenManager);
 

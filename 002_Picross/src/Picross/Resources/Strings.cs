@@ -1,5 +1,5 @@
 using System.Runtime.CompilerServices;
-using Picross.Libwp8.Services.Singletons;
+using static Picross.Libwp8.Services.Singletons;
 
 namespace Picross.Resources
 {

@@ -1,4 +1,4 @@
-using Picross.Libwp8.Services.Singletons;
+using static Picross.Libwp8.Services.Singletons;
 
 namespace Picross.Resources
 {

@@ -3,7 +3,6 @@ using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Picross.Libwp8.Services;
-using Picross.Libwp8.Services.Singletons;
 using Picross.Screens.Base;
 using Picross.Screens.ScreenMaps;
 using MonoGameWidgets.Utils;
@@ -12,6 +11,7 @@ using Picross.Libwp8.Resources;
 using Rect = Microsoft.Xna.Framework.Rectangle;
 
 namespace Picross.Screens {
+	using static Picross.Libwp8.Services.Singletons;
 	/// <summary>
 	/// About page with rate and feedback buttons. It saves no state: Thombstone does nothing and
 	/// Resurrect returns the same instance.

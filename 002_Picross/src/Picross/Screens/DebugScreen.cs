@@ -8,7 +8,7 @@ using Picross.Libwp8.Resources.LevelIO.Volatile;
 using Picross.Libwp8.Services;
 using Picross.Screens.Base;
 using Picross.Screens.ScreenMaps;
-using PicrossLib.GameField;
+using static PicrossLib.GameField;
 using PicrossLib.Selection;
 using PicrossLib.UiFramework;
 
@@ -57,7 +57,7 @@ namespace Picross.Screens
         {
 
             // The dialog is removed without tombstoning, so it is not restored later.
-            this.ScreenManager.RemoveScreen(this, tombstone: false);
+            this.ScreenManager.RemoveScreen(this);
 
             var text = new TextInfo(new ElementPlacementInfo(new Vector2(0, 0), new Vector2(100, 200)), Singletons.Strings.PleaseRateDialogText, FontPtSansRegular28, Color.Blue);
             var dialog = new TextModalDialog(text, new TextInfo(new ElementPlacementInfo(new Vector2(0, 0), new Vector2(0, 0)), "", FontPtSansRegular28, Color.Blue), DialogSize.Big);
@@ -88,7 +88,7 @@ namespace Picross.Screens
 
         void LevelOpenedScreen()
         {
-            this.ScreenManager.RemoveScreen(this, tombstone: false);
+            this.ScreenManager.RemoveScreen(this);
 
             // First throws if the repository has no level ids.
             var infoid = Singletons.LevelsRepository.AllIds().First();
@@ -98,7 +98,7 @@ namespace Picross.Screens
 
         void SolveAllLevels()
         {
-            this.ScreenManager.RemoveScreen(this, tombstone: false);
+            this.ScreenManager.RemoveScreen(this);
             var levelsRepository = Singletons.LevelsRepository;
 
 
@@ -132,7 +132,7 @@ namespace Picross.Screens
 
             for (int i = 0; i < infoViewModel.Field.SizeY; i++)
                 for (int j = 0; j < infoViewModel.Field.SizeX; j++)
-                    result[j, i] = (infoViewModel.Field.Image[j, i].IsFilled) ? CellState.Painted : CellState.Crossed;
+                    result[j, i] = (infoViewModel.Field.Image[j, i].IsFilled) ? CellState.Painted : CellState.White;
 
             return result;
         }

@@ -5,7 +5,6 @@ using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
 using Picross.Libwp8.Resources;
 using Picross.Libwp8.Services;
-using Picross.Libwp8.Services.Singletons;
 using Picross.Screens.Base;
 using Picross.Screens.ScreenMaps;
 using MonoGameWidgets.Utils;
@@ -14,6 +13,7 @@ using MonoGameWidgets.Widgets;
 #endregion
 
 namespace Picross.Screens {
+	using static Picross.Libwp8.Services.Singletons;
 	/// <summary>
 	/// Base for every screen. A subclass must call base.LoadContent before using the shared fonts,
 	/// ButtonBacklight or Background, because nothing else assigns them.

@@ -7,7 +7,7 @@ using System.Runtime.CompilerServices;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Content;
 using Microsoft.Xna.Framework.Graphics;
-using MonoGameWidgets.Singletons;
+using static MonoGameWidgets.Singletons;
 using MonoGameWidgets.Widgets;
 using MonoGameWidgets.Widgets.Common;
 using Picross.Libwp8.Resources;

@@ -1,3 +1,6 @@
+using Picross.Libwp8.Resources;
+using Picross.Libwp8.Resources.LevelIO.Volatile;
+using Picross.Libwp8.Services;
 namespace Picross.Screens
 {
     using System;
@@ -5,14 +8,9 @@ namespace Picross.Screens
     using Microsoft.Xna.Framework.Graphics;
     using MonoGameWidgets.Utils;
     using MonoGameWidgets.Widgets;
-    using PicrossLib.Board;
     using PicrossLib.Selection;
-    using PicrossLib.Solving;
-    using Picross.Libwp8.Resources;
     using Picross.Libwp8.Resources.LevelIO.Readonly;
-    using Picross.Libwp8.Resources.LevelIO.Volatile;
-    using Picross.Libwp8.Services;
-    using Picross.Libwp8.Services.Singletons;
+    using static Picross.Libwp8.Services.Singletons;
     using Picross.Screens.Base;
     using Picross.Screens.ScreenMaps;
 

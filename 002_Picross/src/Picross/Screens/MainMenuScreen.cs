@@ -3,13 +3,12 @@ using System.Threading.Tasks;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
 using MonoGameWidgets.Widgets;
-using Picross.Libwp8.Extensions;
-using Picross.Libwp8.Services.Singletons;
 using Picross.Screens.Base;
 using Picross.Screens.ScreenMaps;
 
 namespace Picross.Screens
 {
+    using static Picross.Libwp8.Services.Singletons;
     /// <summary>
     /// Main menu: draws scaled artwork and routes play to pack selection, menu to settings, and
     /// back to exiting the game.

@@ -497,7 +497,7 @@ namespace Picross.Screens
             var rateNowButtonText =
                 new TextInfo(_textModalDialogScreenMap["dialog_rate_btn_now_text"],
                     Singletons.Strings.PleaseRateDialogRateNow, FontPtSansRegular31, Color.White,
-                    textIsCentered: true);
+                    drawCentred: true);
 
             dialogPleaseRate.AddTextureButtonWithText(rateNowButton, rateNowButtonText);
 
@@ -513,7 +513,7 @@ namespace Picross.Screens
 
             var noButtonText =
                 new TextInfo(_textModalDialogScreenMap["dialog_rate_btn_no_text"],
-                    Singletons.Strings.PleaseRateDialogNotRate, FontPtSansRegular31, Color.White, textIsCentered: true);
+                    Singletons.Strings.PleaseRateDialogNotRate, FontPtSansRegular31, Color.White, drawCentred: true);
 
             dialogPleaseRate.AddTextureButtonWithText(noButton, noButtonText);
 
@@ -532,7 +532,7 @@ namespace Picross.Screens
 
             var laterButtonText =
                 new TextInfo(_textModalDialogScreenMap["dialog_rate_btn_later_text"],
-                    Singletons.Strings.PleaseRateDialogLater, FontPtSansRegular31, Color.White, textIsCentered: true);
+                    Singletons.Strings.PleaseRateDialogLater, FontPtSansRegular31, Color.White, drawCentred: true);
 
             dialogPleaseRate.AddTextureButtonWithText(laterButton, laterButtonText);
 
@@ -611,7 +611,7 @@ namespace Picross.Screens
                 _ctx.UndoQueue.UndoLast();
             else
                 {
-                _ctx.ButtonsHandler.NextHandler.Reset();
+                ((SelectionHandler)_ctx.ButtonsHandler.NextHandler).Reset();
                 ChangeInputState(_inputHandlerFactory.CreateStartSelection());
                 }
             }

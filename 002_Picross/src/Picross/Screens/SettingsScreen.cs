@@ -6,7 +6,6 @@ using MonoGameWidgets.Widgets.Common;
 using MobilePlatformSpecific;
 using Picross.Libwp8.Scroll;
 using Picross.Libwp8.Services;
-using Picross.Libwp8.Sounds;
 using Picross.Screens.Base;
 using Newtonsoft.Json;
 using Picross.Screens.ScreenMaps;

@@ -5,12 +5,9 @@ using System.Collections.Generic;
 
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.GamerServices;
 
 using MonoGameWidgets.Widgets;
-using PicrossLib.Libwp8;
 using PicrossLib.UiFramework;
-using PicrossLib.Widgets;
 using Picross.Screens.Base;
 using Picross.Screens.ScreenMaps;
 using Picross.Libwp8.Scroll;

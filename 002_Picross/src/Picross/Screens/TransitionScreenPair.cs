@@ -1,5 +1,4 @@
 using System;
-using Picross.Libwp8.Services.ScreenMangerExt;
 
 namespace Picross.Screens
 {

@@ -1,4 +1,4 @@
-using PicrossLib.GameField;
+using static PicrossLib.GameField;
 using Microsoft.Xna.Framework;
 using PicrossLib.UiFramework;
 using ST = Picross.Libwp8.Services.Singletons;
@@ -42,7 +42,7 @@ namespace PicrossLib.Selection
 
         public void Apply(GameContext ctx)
         {
-            GameField.GameField field = ctx.GameField;
+            GameField field = ctx.GameField;
             // With instant hints on, each cell takes its solution value instead of the requested
             // state.
             if(ST.UserSetting.InstantHint)
@@ -51,7 +51,7 @@ namespace PicrossLib.Selection
                 {
                     for (int y = _rect.Top; y < _rect.Bottom; y++)
                     {
-                        field.SetCellStateRect(ctx.GameField.Field.Image[x, y].IsFilled ? CellState.Filled : CellState.Crossed, new Rectangle(x, y, 1, 1));
+                        field.SetCellStateRect(ctx.GameField.Field.Image[x, y].IsFilled ? CellState.Painted : CellState.White, new Rectangle(x, y, 1, 1));
                     }
                 }
             }
@@ -72,7 +72,7 @@ namespace PicrossLib.Selection
 
         public void Undo(GameContext ctx)
         {
-            GameField.GameField field = ctx.GameField;
+            GameField field = ctx.GameField;
             for (int x = _rect.Left; x < _rect.Right; x++)
             {
                 for (int y = _rect.Top; y < _rect.Bottom; y++)

@@ -5,8 +5,8 @@ namespace PicrossLib.Selection
 {
 	public class BoardCommandFactory
 	{
-	    private readonly GameField.GameField _field;
-		public BoardCommandFactory(GameField.GameField field)
+	    private readonly GameField _field;
+		public BoardCommandFactory(GameField field)
 		{
 			_field = field;
 		}

@@ -1,4 +1,4 @@
-using PicrossLib.GameField;
+using static PicrossLib.GameField;
 using Microsoft.Xna.Framework;
 using PicrossLib.UiFramework;
 

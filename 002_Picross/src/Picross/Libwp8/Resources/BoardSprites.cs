@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using Microsoft.Xna.Framework;
 using Microsoft.Xna.Framework.Graphics;
-using PicrossLib.GameField;
+using static PicrossLib.GameField;
 
 namespace Picross.Libwp8.Resources
 {

@@ -1,4 +1,4 @@
-using PicrossLib.GameField;
+using static PicrossLib.GameField;
 using PicrossLib.Selection;
 using PicrossLib.UiFramework;
 

@@ -4,7 +4,6 @@ using System.IO.IsolatedStorage;
 using System.Linq;
 using Newtonsoft.Json;
 using PicrossLib.DataAccess.Database;
-using PicrossLib.Persistent.Rows;
 
 namespace Picross.Libwp8.Resources.LevelIO.Volatile
 {

@@ -1,0 +1,12 @@
+namespace Picross.Screens
+{
+    /// <summary>
+    /// Progress of one TransitionScreenPair: queued, fading, or done.
+    /// </summary>
+    public enum TransitionManagementStateEnum
+    {
+        PendingToBeStarted,
+        InProgress,
+        Finished
+    }
+}

@@ -1,0 +1,10 @@
+namespace PicrossLib
+{
+    /// <summary>
+    /// Builds the game field a level is played on.
+    /// </summary>
+    public interface IGameFieldFactory
+    {
+        GameField CreateGameField();
+    }
+}

@@ -1,0 +1,9 @@
+namespace PicrossLib
+{
+    /// <summary>
+    /// The screen a level is played on, as the game context knows it.
+    /// </summary>
+    public interface IGameScreen
+    {
+    }
+}
