@@ -76,7 +76,7 @@ namespace MonoGameWidgets.Utils
 
         /// <summary>
         /// scale maps the virtual screen onto the real one; touches are mapped back with its
-        /// inverse. The mouse drives the touch panel too.
+        /// inverse. On the desktop the mouse's left button is a finger.
         /// </summary>
         public InputManager(Matrix scale)
         {
@@ -87,9 +87,9 @@ namespace MonoGameWidgets.Utils
         #region Reading
 
         /// <summary>
-        /// Reads the touch panel and the back key (the game pad's Back, which is Escape on a
-        /// desktop keyboard). Touches fed through the other overload since the last read are kept
-        /// instead.
+        /// Reads the touch panel and the back key (the game pad's Back, or Escape, the back key of
+        /// the desktop window). Touches fed through the other overload since the last read are
+        /// kept instead.
         /// </summary>
         public void ReadInput()
         {
