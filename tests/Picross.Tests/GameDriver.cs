@@ -145,7 +145,10 @@ namespace Picross.Tests
         {
             Activity.PerformStop();
             Activity.PerformDestroy();
-            Game.Dispose();
+            // Not Game.Dispose: it quits SDL, and SDL started again in the same process crashes in
+            // Mesa's GLX at the next test's first frames. The window stays; its content and device go.
+            Game.Content.Unload();
+            Game.GraphicsDevice.Dispose();
         }
     }
 }
