@@ -66,6 +66,13 @@ namespace Picross.Tests
             {
                 store.DeleteFile(file);
             }
+            foreach (string dir in store.GetDirectoryNames())
+            {
+                foreach (string file in store.GetFileNames(dir + "/*"))
+                {
+                    store.DeleteFile(dir + "/" + file);
+                }
+            }
             foreach (string name in new[] { "IsolatedStorage", "UserSetting", "UserGameProgressRepository", "UserProgressRepository", "NewPacksInfo", "OpenedScreens" })
             {
                 object value = typeof(Singletons).GetField(name).GetValue(null);
@@ -145,7 +152,13 @@ namespace Picross.Tests
         {
             Activity.PerformStop();
             Activity.PerformDestroy();
-            Game.Dispose();
+            // A game whose Run ended by Exit may not be disposed or finalized: that quits SDL, and the
+            // next game's window then crashes the process. Only its graphics device is freed.
+            Game.Content.Unload();
+            Game.GraphicsDevice.Dispose();
+            GC.SuppressFinalize(Game);
+            GC.SuppressFinalize(typeof(Game).GetField("Platform", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(Game));
+            GC.SuppressFinalize(Game.Window);
         }
     }
 }

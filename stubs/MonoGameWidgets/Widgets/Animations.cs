@@ -20,7 +20,9 @@ namespace MonoGameWidgets.Widgets
 
     /// <summary>
     /// Goes from one value to another in a given time, handing each value to a setter; the last
-    /// value handed is exactly the end one. A fired token ends it at once, where it stands.
+    /// value handed is exactly the end one, and Done turns true at the Update after it, so callers
+    /// that act on each value while not Done see the end one. A fired token ends it at once,
+    /// where it stands.
     /// </summary>
     public abstract class TweenAnimation<T> : IAnimation
     {
@@ -30,6 +32,7 @@ namespace MonoGameWidgets.Widgets
         private readonly Action<T> _setter;
         private readonly CancelationToken _token;
         private TimeSpan _startTime;
+        private bool _endHanded;
 
         public bool Started { get; private set; }
         public bool Done { get; private set; }
@@ -61,7 +64,7 @@ namespace MonoGameWidgets.Widgets
             {
                 return;
             }
-            if (_token != null && _token.Fired)
+            if (_endHanded || _token != null && _token.Fired)
             {
                 Done = true;
                 return;
@@ -70,11 +73,8 @@ namespace MonoGameWidgets.Widgets
             var t = _duration <= TimeSpan.Zero ? 1f : (float)((gameTime.TotalGameTime - _startTime).TotalSeconds / _duration.TotalSeconds);
             t = MathHelper.Clamp(t, 0f, 1f);
             _setter(Lerp(_from, _to, t));
-            Done = t >= 1f;
-            if (!Done)
-            {
-                Singletons.IsAnyAnimationIsPlaying = true;
-            }
+            _endHanded = t >= 1f;
+            Singletons.IsAnyAnimationIsPlaying = true;
         }
 
         protected abstract T Lerp(T from, T to, float amount);
