@@ -109,6 +109,8 @@ namespace Picross.Tests
                 driver.Until(() => Offset(credits) < start - 1);
 
                 // Once through, they start over from 1.2 screens down.
+                // (The first late update hands the end value; the next one finds the pass done.)
+                credits.Update(new GameTime(TimeSpan.FromHours(1), TimeSpan.FromMilliseconds(16)), false, false);
                 credits.Update(new GameTime(TimeSpan.FromHours(1), TimeSpan.FromMilliseconds(16)), false, false);
                 Assert.Equal(ScreenSize.Y * 1.2f, Offset(credits));
 
