@@ -42,6 +42,9 @@ namespace Picross.Tests
             {
                 ClearStorage();
             }
+            // What a new process starts without.
+            Singletons.LastPlayedLevel = null;
+            Singletons.PreviousScreen = Singletons.LastBoughtPack = string.Empty;
             var driver = new GameDriver { Activity = ActivityLauncher.CreateMainActivity() };
             driver.Activity.ContentChanged += (s, e) =>
             {

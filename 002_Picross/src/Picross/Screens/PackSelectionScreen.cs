@@ -94,7 +94,8 @@ namespace Picross.Screens
 				                        pack,
 				                        licenseInfo = Singletons.PackLicensingService.GetPackLicense(pack.PackId)
 				                    })
-				.Where(a => a.pack.IsFreePack || a.licenseInfo.Purchased || _allPacksLicense.Purchased)
+				.Where(a => a.pack.IsFreePack || a.licenseInfo.Purchased || _allPacksLicense.Purchased ||
+				            (a.pack.IsPackForTwitt && Singletons.IsolatedStorage.IsPackForTwittMined))
 				.Select(a => a.pack.PackId)
 				.ToArray();
 		}
