@@ -104,12 +104,14 @@ namespace Xamarin.InAppBilling
 
         /// <summary>
         /// Answers every asked id from the store's price list: all packs at once cost more than
-        /// one.
+        /// one. Each product carries the description the store shows with it.
         /// </summary>
         public async Task<IList<Product>> QueryInventoryAsync(List<string> skuList, string itemType)
         {
             await Task.Yield();
-            return skuList.Select(sku => new Product { ProductId = sku, Price = sku == "buy_all" ? "$2.99" : "$0.99" }).ToList();
+            return skuList.Select(sku => sku == "buy_all"
+                ? new Product { ProductId = sku, Price = "$2.99", Description = "Every level pack" }
+                : new Product { ProductId = sku, Price = "$0.99", Description = "A pack of new puzzles" }).ToList();
         }
 
         /// <summary>

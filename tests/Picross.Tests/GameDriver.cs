@@ -42,6 +42,10 @@ namespace Picross.Tests
             {
                 ClearStorage();
             }
+            else
+            {
+                ReadStorage();
+            }
             // What a new process starts without.
             Singletons.LastPlayedLevel = null;
             Singletons.PreviousScreen = Singletons.LastBoughtPack = string.Empty;
@@ -76,6 +80,14 @@ namespace Picross.Tests
                     store.DeleteFile(dir + "/" + file);
                 }
             }
+            ReadStorage();
+        }
+
+        /// <summary>
+        /// Has the game's stored state read anew from storage, as a new process does.
+        /// </summary>
+        public static void ReadStorage()
+        {
             foreach (string name in new[] { "IsolatedStorage", "UserSetting", "UserGameProgressRepository", "UserProgressRepository", "NewPacksInfo", "OpenedScreens" })
             {
                 object value = typeof(Singletons).GetField(name).GetValue(null);

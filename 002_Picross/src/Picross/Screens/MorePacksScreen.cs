@@ -273,6 +273,10 @@ namespace Picross.Screens
                 this._bgCapButton.HandleInput(this.InputManager);
                 this._verticalScroll.HandleInput(this.InputManager);
             }
+            else if (this.InputManager.BackPressed)
+            {
+                this.InputManager.SetBackHandled();
+            }
         }
 
         public override void Draw(GameTime gameTime)
