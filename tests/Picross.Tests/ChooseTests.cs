@@ -156,6 +156,8 @@ namespace Picross.Tests
                 Singletons.IsolatedStorage.IsPackForTwittMined = shareTaken;
                 Singletons.IsolatedStorage.LastPlayedPackId = lastPack;
                 ChooseSteps.OpenPacks(driver);
+                // The panorama moves onto the last played pack first.
+                ChooseSteps.Wait(driver, 600);
 
                 driver.Tap(ChooseSteps.PackCenter);
                 ChooseSteps.Wait(driver, 1200);
