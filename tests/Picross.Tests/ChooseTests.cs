@@ -50,7 +50,10 @@ namespace Picross.Tests
         {
             driver.Screen<MainMenuScreen>();
             driver.Tap(Center(new MainMenuScreenMap(new Vector2(480, 800)).Build()["btn_play"]));
-            return driver.Screen<PackSelectionScreen>();
+            PackSelectionScreen screen = driver.Screen<PackSelectionScreen>();
+            // The panorama moves onto the last played pack first; a tap before then is lost.
+            Wait(driver, 600);
+            return screen;
         }
 
         /// <summary>
@@ -156,8 +159,6 @@ namespace Picross.Tests
                 Singletons.IsolatedStorage.IsPackForTwittMined = shareTaken;
                 Singletons.IsolatedStorage.LastPlayedPackId = lastPack;
                 ChooseSteps.OpenPacks(driver);
-                // The panorama moves onto the last played pack first.
-                ChooseSteps.Wait(driver, 600);
 
                 driver.Tap(ChooseSteps.PackCenter);
                 ChooseSteps.Wait(driver, 1200);
