@@ -130,8 +130,7 @@ namespace Picross.Tests
 
                 // The first tap plays the opening animation and records the pack opened.
                 driver.Tap(ChooseSteps.PackCenter);
-                ChooseSteps.Wait(driver, 1200);
-                Assert.True(Singletons.IsolatedStorage.IsBoughtPackOpened("first"));
+                driver.Until(() => Singletons.IsolatedStorage.IsBoughtPackOpened("first"));
                 Assert.IsType<PackSelectionScreen>(driver.Top);
 
                 driver.Tap(ChooseSteps.PackCenter);
@@ -161,8 +160,7 @@ namespace Picross.Tests
                 ChooseSteps.OpenPacks(driver);
 
                 driver.Tap(ChooseSteps.PackCenter);
-                ChooseSteps.Wait(driver, 1200);
-                Assert.True(Singletons.IsolatedStorage.IsBoughtPackOpened(lastPack));
+                driver.Until(() => Singletons.IsolatedStorage.IsBoughtPackOpened(lastPack));
 
                 driver.Drag(new Vector2(420, 300), new Vector2(60, 300));
                 ChooseSteps.Wait(driver, 600);

@@ -133,7 +133,11 @@ namespace Picross.Tests
             {
                 _touchId++;
             }
-            ScreenManager.InputManager.ReadInput(new TouchCollection(new[] { new TouchLocation(_touchId, state, position) }));
+            // While the game locks input it reads no touches (a pack's opening), so none is fed.
+            if (!(bool)typeof(ScreenManager).GetField("_lockInput", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(ScreenManager))
+            {
+                ScreenManager.InputManager.ReadInput(new TouchCollection(new[] { new TouchLocation(_touchId, state, position) }));
+            }
             Frames(1);
         }
 

@@ -41,12 +41,7 @@ namespace Picross.Tests
                 return driver.Top is LevelSelectionScreen;
             });
             driver.Screen<LevelSelectionScreen>();
-            // A tap on the list is now and then lost (cause not found); a later one opens the level.
-            driver.Until(() =>
-            {
-                driver.Tap(FifthLevel);
-                return !(driver.Top is LevelSelectionScreen);
-            });
+            driver.Tap(FifthLevel);
         }
 
         private static CellState[,] Board(GameDriver driver)
@@ -57,21 +52,17 @@ namespace Picross.Tests
 
         /// <summary>
         /// A tap on a cell opens the action pad there; a release left of its centre paints.
-        /// Repeated while a touch on the board is lost (now and then, cause not found).
         /// </summary>
         private static void PaintCell(GameDriver driver, int x, int y)
         {
             var cell = new Vector2(132 + x * 73, 228 + y * 73);
-            driver.Until(() =>
-            {
-                driver.Tap(cell);
-                driver.Drag(cell, cell - new Vector2(57, 0));
-                driver.Frames(2);
-                return Board(driver)[x, y] == CellState.Painted;
-            });
+            driver.Tap(cell);
+            driver.Drag(cell, cell - new Vector2(57, 0));
+            driver.Frames(2);
+            Assert.Equal(CellState.Painted, Board(driver)[x, y]);
         }
 
-        [Fact(Skip = "In some test orders the play screen takes no touch at all (cause not found yet); passes on its own.")]
+        [Fact]
         public void ALevelClosedMidwayComesBackWithItsBoardAndUndoHistory()
         {
             using (GameDriver driver = GameDriver.Start())
@@ -95,11 +86,8 @@ namespace Picross.Tests
                 Assert.Equal(CellState.Painted, Board(driver)[2, 0]);
 
                 // The undo history came back: undo takes back the last paint.
-                driver.Until(() =>
-                {
-                    driver.Tap(Undo);
-                    return Board(driver)[2, 0] != CellState.Painted;
-                });
+                driver.Tap(Undo);
+                driver.Until(() => Board(driver)[2, 0] != CellState.Painted);
                 Assert.Equal(CellState.Painted, Board(driver)[0, 0]);
             }
         }

@@ -5,6 +5,7 @@ using System.IO.IsolatedStorage;
 using System.Linq;
 using System.Reflection;
 using Microsoft.Xna.Framework;
+using MonoGameWidgets.Widgets;
 using Picross.Libwp8.Services;
 using Picross.Screens;
 using Xamarin.InAppBilling;
@@ -106,6 +107,11 @@ namespace Picross.Tests
                 Assert.Equal(ScreenState.Active, store.ScreenState);
                 SetLoading(store, false);
 
+                // On the store's first look every pack is new: each row carries the mark.
+                var rows = Field<List<WidgetVerticalScrollItem>>(Field<object>(store, "_verticalScroll"), "_items").Skip(1);
+                Assert.All(rows.Select(row => Field<TextureButton>(row.Widget, "_packImageAsButton")),
+                    image => Assert.True(image.ShowSecondTexture && image.SecondTexture != null));
+
                 string output = Capture(() =>
                 {
                     driver.Tap(SecondRow);
@@ -186,9 +192,9 @@ namespace Picross.Tests
 
                 driver.Tap(DialogRight);
                 var packs = driver.Screen<PackSelectionScreen>();
-                // First steps, Music and the store. (Which one it lands on is left open: the store's
-                // reactivation after the dialog clears LastBoughtPack; see the report.)
+                // First steps, Music and the store; the panorama shows Music.
                 Assert.Equal(3, Field<int>(packs, "_panoramaItemsCount"));
+                Assert.Equal(1, Field<int>(Field<object>(packs, "_panorama"), "_current"));
 
                 // The offer is gone; only the paid pack is left.
                 OpenStore(driver);

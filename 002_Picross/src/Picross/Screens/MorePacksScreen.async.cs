@@ -17,11 +17,15 @@ namespace Picross.Screens
     {
         /// <summary>
         /// Any pack name left from an earlier visit is cleared, so a later exit reports only a pack
-        /// bought during this visit.
+        /// bought during this visit. A pack gained here is kept: the store is activated again when
+        /// the share dialog closes, right before it exits.
         /// </summary>
         public override async void OnScreenActivated()
         {
-            Singletons.LastBoughtPack = string.Empty;
+            if (!this._somePackIsBought)
+            {
+                Singletons.LastBoughtPack = string.Empty;
+            }
             base.OnScreenActivated();
         }
 

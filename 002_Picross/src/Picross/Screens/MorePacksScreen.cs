@@ -448,6 +448,7 @@ namespace Picross.Screens
                 this._placementName = resources.PlacementName;
                 this._placementDescription = resources.PlacementDescription;
                 this._placementPrice = resources.PlacementPrice;
+                this._placementNewIcon = resources.PlacementIconNewLeft;
 
                 this._packLicense = packLicense;
                 this._packInfo = packInfo;
@@ -476,6 +477,7 @@ namespace Picross.Screens
                     this._placementImage.Position,
                     this._placementImage.Size,
                     this._spriteBatch);
+                this._packImageAsButton.SecondTexture = resources.IconNewLeft;
                 this._packImageAsButton.OnTap += onDownloadTap;
                 this._dowloadButton.OnTap += onDownloadTap;
 
