@@ -50,10 +50,7 @@ namespace Picross.Tests
         {
             driver.Screen<MainMenuScreen>();
             driver.Tap(Center(new MainMenuScreenMap(new Vector2(480, 800)).Build()["btn_play"]));
-            PackSelectionScreen screen = driver.Screen<PackSelectionScreen>();
-            // The panorama moves onto the last played pack first; a tap before then is lost.
-            Wait(driver, 600);
-            return screen;
+            return driver.Screen<PackSelectionScreen>();
         }
 
         /// <summary>
