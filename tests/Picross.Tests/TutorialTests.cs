@@ -29,6 +29,9 @@ namespace Picross.Tests
                 var tutorial = driver.Screen<TutorialScreen>();
                 Assert.Equal(Singletons.Strings.Tutorial1Message1, Text(tutorial));
 
+                // The fonts draw at the height their names give, so each line fits on the screen.
+                Assert.All((List<TextInfo>)Field(tutorial, "_text"), q => Assert.InRange(q.Font.MeasureString(q.Text).X, 0, ScreenSize.X));
+
                 // The arrow moves to the next page, twice; the last page shows the check.
                 TapRightButton(driver);
                 WaitFor(driver, () => Text(tutorial) == Singletons.Strings.Tutorial1Message2);
