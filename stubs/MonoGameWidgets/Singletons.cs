@@ -71,8 +71,7 @@ namespace MonoGameWidgets
 
             /// <summary>
             /// Returns the text as it is when it fits in width; otherwise splits it in two lines at
-            /// the space (or, with none, the character) that makes the wider line narrowest. The
-            /// break is written as " \n": the space before it is the character the reader drops.
+            /// the space (or, with none, the character) that makes the wider line narrowest.
             /// </summary>
             public static string SplitTextForTwoLinesWithWidth(string text, SpriteFont font, float width)
             {
@@ -100,7 +99,7 @@ namespace MonoGameWidgets
                     if (wider < bestWidth)
                     {
                         bestWidth = wider;
-                        best = first + " \n" + second;
+                        best = first + "\n" + second;
                     }
                 }
                 return best ?? text;

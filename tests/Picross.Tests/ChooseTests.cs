@@ -5,6 +5,7 @@ using System.Linq;
 using System.Reflection;
 using System.Threading;
 using Microsoft.Xna.Framework;
+using Picross.Libwp8.Resources.LevelIO.Readonly;
 using Picross.Libwp8.Resources.LevelIO.Volatile;
 using Picross.Libwp8.Services;
 using Picross.Screens;
@@ -181,25 +182,31 @@ namespace Picross.Tests
         {
             using (GameDriver driver = GameDriver.Start())
             {
-                ChooseSteps.SetProgress("boat", LevelProgress.InProgress);
-                ChooseSteps.SetProgress("fish", LevelProgress.Solved);
+                ChooseSteps.SetProgress("fish", LevelProgress.InProgress);
+                ChooseSteps.SetProgress("boat", LevelProgress.Solved);
                 var list = ChooseSteps.OpenFirstPack(driver);
 
+                // A solved level shows its name, here too wide for one line, as two whole lines.
+                var pairs = (System.Collections.IEnumerable)typeof(LevelSelectionScreen).GetField("_volatileUpdatePairs", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(list);
+                object boat = pairs.Cast<object>().Single(pair => ((GameLevelInfoViewModel)pair.GetType().GetField("GameLevelInfoViewModel").GetValue(pair)).Id == "boat");
+                object name = typeof(LevelButton).GetField("_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(boat.GetType().GetField("LevelButton").GetValue(boat));
+                Assert.Equal(new[] { "Sailing", "boat" }, new[] { "_firstLine", "_secondLine" }.Select(line => typeof(LevelName).GetField(line, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(name)));
+
                 // In progress: "continue or start over"; its right button continues.
-                ChooseSteps.TapLevel(driver, 5);
+                ChooseSteps.TapLevel(driver, 6);
                 driver.Screen<TextModalDialog>();
                 driver.Tap(ChooseSteps.Center(new TextModalDialogMap(new Vector2(480, 800)).Build()["right_button_small_window"]));
                 driver.Screen<PlayScreen>();
-                Assert.Equal("boat", Singletons.LastPlayedLevel);
+                Assert.Equal("fish", Singletons.LastPlayedLevel);
                 driver.Back();
                 Assert.Same(list, driver.Screen<LevelSelectionScreen>());
 
                 // Solved: the solved dialog in its replay mode; its left button closes it.
-                ChooseSteps.TapLevel(driver, 6);
+                ChooseSteps.TapLevel(driver, 5);
                 driver.Screen<LevelSolvedScreen>();
                 driver.Tap(ChooseSteps.Center(new LevelSolvedScreenMao(new Vector2(480, 800)).Build()["left_button"]));
                 Assert.Same(list, driver.Screen<LevelSelectionScreen>());
-                Assert.Equal(LevelProgress.Solved, Singletons.UserProgressRepository.GetById("fish").LevelProgress);
+                Assert.Equal(LevelProgress.Solved, Singletons.UserProgressRepository.GetById("boat").LevelProgress);
             }
         }
 

@@ -36,7 +36,10 @@ namespace Picross.Tests
         [Fact]
         public void PaintingARunAndGoingBackSavesTheBoard()
         {
-            using (GameDriver driver = GameDriver.Start())
+            // A progress file left empty by an interrupted write reads as no progress.
+            GameDriver.ClearStorage();
+            System.IO.IsolatedStorage.IsolatedStorageFile.GetUserStoreForApplication().CreateFile("states.json").Dispose();
+            using (GameDriver driver = GameDriver.Start(false))
             {
                 PlayScreen screen = Open(driver);
                 GameField field = Field(screen);
@@ -45,6 +48,9 @@ namespace Picross.Tests
                 Assert.Equal(expected.RowHints, grid.RowHints);
                 Assert.Equal(expected.ColHints, grid.ColHints);
 
+                // A finger gone without a release (the app left mid-touch) lets the next one in.
+                driver.Touch(TouchLocationState.Pressed, Cell(grid, 0, 0));
+                driver.Frames(1);
                 driver.Drag(Cell(grid, 0, 0), Cell(grid, 3, 0), 3);
                 PickSector(driver, Cell(grid, 3, 0), new Vector2(-40, 0));
 
@@ -190,9 +196,12 @@ namespace Picross.Tests
                 Vector2 finger = Cell(grid, 2, 1) + new Vector2(0, 80);
 
                 driver.Touch(TouchLocationState.Pressed, CrossButton);
-                driver.Touch(TouchLocationState.Moved, finger);
-                driver.Until(() => !screen.IsCrossAnimationPlaying);
-                driver.Touch(TouchLocationState.Moved, finger);
+                // the finger is held there until the cross has moved
+                do
+                {
+                    driver.Touch(TouchLocationState.Moved, finger);
+                }
+                while (screen.IsCrossAnimationPlaying);
                 Assert.True(cross.Disabled);
                 Assert.InRange(screen.CrossCurrentPosition.Y + cross.GetDrawingRect().Height / 2f, finger.Y - 81, finger.Y - 79);
                 driver.Touch(TouchLocationState.Released, finger);

@@ -52,6 +52,11 @@ namespace PicrossLib
                     if (touch.State == TouchLocationState.Released || touch.State == TouchLocationState.Invalid)
                         _currentTouchId = null;
                 }
+                else
+                {
+                    // The touch is gone without a release (e.g. the app was left mid-touch).
+                    _currentTouchId = null;
+                }
             }
             else
             {

@@ -259,7 +259,7 @@ namespace Picross.Resources
 
 		public override string SettingsScreenTurnOnPushMessage2
 		{
-			get { return "Уведомления выключены"; }
+			get { return "Уведомления включены"; }
 		}
 		//================
 		public override string Tutorial1Header { get { return "Что делать"; } }

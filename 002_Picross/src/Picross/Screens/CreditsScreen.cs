@@ -188,8 +188,8 @@ namespace Picross.Screens
 						_verticalScroll.OnScrollFinished();
 					}
 
-					// The tracked touch is cleared only on a release that was not a drag, once no
-					// animation is running; after a drag the stale touch remains tracked.
+					// A release that was not a drag, once no animation is running, toggles the
+					// first-release flag.
 					if(currentTouch.State == TouchLocationState.Released && _creditsAnimation == null && !_scrollHandleInput)
 					{
 						if(_firstTouchRelease)
@@ -204,6 +204,10 @@ namespace Picross.Screens
 						_startTouch = null;
 					}
 				}
+
+				// Any release, or a touch gone without one, ends the tracking.
+				if(!found || currentTouch.State == TouchLocationState.Released)
+					_startTouch = null;
 			}
 
 			_verticalScroll.HandleInput(InputManager);

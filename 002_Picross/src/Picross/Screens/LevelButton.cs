@@ -135,8 +135,8 @@ namespace Picross.Screens
 			}
 			else
 			{
-				_firstLine = levelName.Substring(0, lineBreak - 1);
-				_secondLine = levelName.Substring(lineBreak);
+				_firstLine = levelName.Substring(0, lineBreak);
+				_secondLine = levelName.Substring(lineBreak + 1);
 				_isSecondLine = true;
 			}
 		}

@@ -86,6 +86,7 @@ namespace Picross.Screens
             _capTopPlacement = viewMap["top_cap"];
             _linePlacement = viewMap["line"];
 
+            _bg = LoadTexture(Singletons.ResourcesStrings.SharedTextures.Bg);
             _capTopButton = new TextureButton(_bg, ButtonBacklight, _capTopPlacement.Position, _capTopPlacement.Size,
                                               _spriteBatch,false,false);
 
@@ -93,7 +94,6 @@ namespace Picross.Screens
             _packImage = LoadTexture(Singletons.ResourcesStrings.PackSelectionScreenTextures.LevelPacks +
                                      _packInfo.ResourceName);
 
-            _bg = LoadTexture(Singletons.ResourcesStrings.SharedTextures.Bg);
             _levelBg = LoadTexture(Singletons.ResourcesStrings.LevelSelectionScreenTextures.LevelBg);
             _levelTextFont = FontPtSansRegular20;
             _levelIconInProgressTexture = LoadTexture(Singletons.ResourcesStrings.LevelSelectionScreenTextures.LevelInProgress);

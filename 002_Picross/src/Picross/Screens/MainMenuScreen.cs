@@ -95,13 +95,13 @@ namespace Picross.Screens
         }
 
         /// <summary>
-        /// Reschedules itself every thirty seconds with no stop condition, so the loop keeps
-        /// running after the screen is left.
+        /// Reschedules itself every thirty seconds while the screen is in its manager's stack.
         /// </summary>
         private async void AnimateFacebookLinkButton()
         {
             await Task.Delay(30000);
-            AnimateFacebookLinkButton();
+            if (Array.IndexOf(ScreenManager.GetScreens(), this) >= 0)
+                AnimateFacebookLinkButton();
         }
 
         private void AnimationSwing(float t)

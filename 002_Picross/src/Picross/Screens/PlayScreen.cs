@@ -434,8 +434,6 @@ namespace Picross.Screens
                 _solvedLevelsCount = Singletons.UserProgressRepository.All().Count(q => q.LevelProgress == LevelProgress.Solved);
 
                 // The rating prompt appears only at exactly 10, 25 and 40 solved puzzles.
-                // Re-solving a puzzle does not raise the count, so the prompt does not come back
-                // at the same milestone.
                 if (_solvedLevelsCount == 10 || _solvedLevelsCount == 25 || _solvedLevelsCount == 40)
                     {
                     ShowPleaseReview();

@@ -67,9 +67,8 @@ namespace Picross.Screens
 
         private void AddTimerToBlockRefreshActivityDetected()
         {
-            // A custom delay is used for one hold only and then reset. The cast to int truncates
-            // it, so 2.7 becomes a 2 second hold and 0.5 becomes no hold at all.
-            _lastActivityTimePlusDelay = DateTime.Now.AddSeconds(_alternativeUnlockDelay != null ? (int)_alternativeUnlockDelay : _unlockDelay);
+            // A custom delay is used for one hold only and then reset.
+            _lastActivityTimePlusDelay = DateTime.Now.AddSeconds(_alternativeUnlockDelay != null ? (float)_alternativeUnlockDelay : _unlockDelay);
             _alternativeUnlockDelay = null;
         }
 

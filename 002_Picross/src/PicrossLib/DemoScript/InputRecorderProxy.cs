@@ -28,7 +28,7 @@ namespace PicrossLib.DemoScript
 		private void Write(string command, TouchLocation touch)
 		{
 			var timeFromInit = System.DateTime.Now - _lastStepTime;
-			var line = ScriptLine (TimeSpan.Zero, command, touch);
+			var line = ScriptLine (timeFromInit, command, touch);
 			// Repeated identical lines collapse into one; only a changed line updates the last
 			// step and its time.
 			if (line != _lastStep) 

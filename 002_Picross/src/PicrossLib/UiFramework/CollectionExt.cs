@@ -134,7 +134,7 @@ namespace PicrossLib.UiFramework
 				for (int srcx = srcR.Left; srcx < srcR.Right; srcx++)
 				{
 					// The callback receives the destination y first, then x, then the value.
-					cb(dsty, dstx, src[srcy, srcx]);
+					cb(dsty, dstx, src[srcx, srcy]);
 					dstx++;
 				}
 				//next line

@@ -33,9 +33,9 @@ namespace Picross.Libwp8.Resources.LevelIO.Volatile
                     {
                         using (StreamReader sr = new StreamReader(isolatedStorageFile))
                         {
-                            // If the file holds the JSON literal null, this assigns null and later
-                            // lookups would throw.
-                            _states = JsonConvert.DeserializeObject<List<UserProgressRow>>(sr.ReadToEnd());
+                            // An empty file or the JSON literal null reads as null, which keeps the
+                            // empty list.
+                            _states = JsonConvert.DeserializeObject<List<UserProgressRow>>(sr.ReadToEnd()) ?? _states;
                         }
                     }
                 }
