@@ -20,9 +20,9 @@ namespace Picross.Libwp8.Services
             _wrapped.Initialize();
         }
 
-	    public virtual void StartSession(object p)
+	    public virtual void StartSession(object activity)
 	    {
-		    _wrapped.StartSession(p);
+		    _wrapped.StartSession(activity);
 	    }
 		public virtual void StopSession()
 	    {
