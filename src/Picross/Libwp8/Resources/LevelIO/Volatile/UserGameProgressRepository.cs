@@ -82,10 +82,10 @@ namespace Picross.Libwp8.Resources.LevelIO.Volatile
             };
         }
 
-        private static string GetFileName(string path)
+        private static string GetFileName(string levelId)
         {
             // The level id is used as the file name as it is, so ids must be valid file names.
-            return Path.Combine(RepositoryDirectory, path);
+            return Path.Combine(RepositoryDirectory, levelId);
         }
     }
 }
