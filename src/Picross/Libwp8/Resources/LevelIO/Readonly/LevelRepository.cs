@@ -20,13 +20,13 @@ namespace Picross.Libwp8.Resources.LevelIO.Readonly
 
         internal LevelRepository(string descriptorsPath)
         {
-            var x = new XmlSerializer(typeof(List<GamePackInfo>));
+            var serializer = new XmlSerializer(typeof(List<GamePackInfo>));
 
             using (var fs = TitleContainer.OpenStream(descriptorsPath))
             {
                 // Replaces the list made by the field initializer; the deserialized list must not
                 // be null or later queries throw.
-                _packs = (List<GamePackInfo>)x.Deserialize(fs);
+                _packs = (List<GamePackInfo>)serializer.Deserialize(fs);
             }
 
             // combine all levels
