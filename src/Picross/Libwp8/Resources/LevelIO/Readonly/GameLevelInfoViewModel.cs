@@ -26,19 +26,17 @@ namespace Picross.Libwp8.Resources.LevelIO.Readonly
 
             var image = new uint[Field.SizeX * Field.SizeY];
 
-            // The names are swapped on purpose: the loop variable x walks texture rows and y walks
-            // texture columns.
-            var sizeX = Field.SizeY;
-            var sizeY = Field.SizeX;
+            var height = Field.SizeY;
+            var width = Field.SizeX;
 
-            for (int x = 0; x < sizeX; x++)
+            for (int y = 0; y < height; y++)
             {
-                for (int y = 0; y < sizeY; y++)
+                for (int x = 0; x < width; x++)
                 {
                     // Image is indexed [column, row]. With SizeX=3 and SizeY=2, Image[2,1] goes to
                     // index 3*1+2=5, the last texel.
-                    var pixel = Field.Image[y, x];
-                    image[sizeY * x + y] = pixel.IsFilled
+                    var pixel = Field.Image[x, y];
+                    image[width * y + x] = pixel.IsFilled
                                             ? ColorToUInt(pixel.Color)
                                             : UNFILLED;
                 }
@@ -46,7 +44,7 @@ namespace Picross.Libwp8.Resources.LevelIO.Readonly
 
             // The Texture2D arguments are width then height, so width is Field.SizeX and height is
             // Field.SizeY.
-            var result = new Texture2D(dev, sizeY, sizeX);
+            var result = new Texture2D(dev, width, height);
             result.SetData(image);
 
             return result;
