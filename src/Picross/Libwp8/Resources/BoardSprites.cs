@@ -17,13 +17,13 @@ namespace Picross.Libwp8.Resources
         private readonly BoardSprite _none;
         public readonly ISprite Selected;
         private readonly Texture2D _marksSpritesheet;
-        private readonly Texture2D _blackSprites;
+        private readonly Texture2D _blackSpritesheet;
         private readonly List<ISprite> _lst = new List<ISprite>();
 
-        public BoardSprites(Texture2D marksSpritesheet, Texture2D blackSprites)
+        public BoardSprites(Texture2D marksSpritesheet, Texture2D blackSpritesheet)
         {
             _marksSpritesheet = marksSpritesheet;
-            _blackSprites = blackSprites;
+            _blackSpritesheet = blackSpritesheet;
             _none = Create(0);
             _blank = Create(1);
             _marked = Create(2);
@@ -53,7 +53,7 @@ namespace Picross.Libwp8.Resources
         {
             // Frames run across and sprite rows run down the sheet, e.g. row 0 frame 4 starts at x
             // 325.
-            var spr = new BoardSprite { SourceRect = new Rectangle(1 + frame * 81, 1 + idx * 81, 80, 80), Texture = _blackSprites };
+            var spr = new BoardSprite { SourceRect = new Rectangle(1 + frame * 81, 1 + idx * 81, 80, 80), Texture = _blackSpritesheet };
             _lst.Add(spr);
             return spr;
         }
