@@ -18,7 +18,7 @@ namespace Picross.Libwp8.Resources
         public readonly ISprite Selected;
         private readonly Texture2D _marksSpritesheet;
         private readonly Texture2D _blackSpritesheet;
-        private readonly List<ISprite> _lst = new List<ISprite>();
+        private readonly List<ISprite> _sprites = new List<ISprite>();
 
         public BoardSprites(Texture2D marksSpritesheet, Texture2D blackSpritesheet)
         {
@@ -45,7 +45,7 @@ namespace Picross.Libwp8.Resources
             // Cells are 80 pixels with a 1-pixel gutter, so row idx starts at 1 + idx*81, e.g. idx
             // 3 starts at y 244.
             var spr = new BoardSprite { SourceRect = new Rectangle(1, 1 + idx * 81, 80, 80), Texture = _marksSpritesheet };
-            _lst.Add(spr);
+            _sprites.Add(spr);
             return spr;
         }
 
@@ -54,7 +54,7 @@ namespace Picross.Libwp8.Resources
             // Frames run across and sprite rows run down the sheet, e.g. row 0 frame 4 starts at x
             // 325.
             var spr = new BoardSprite { SourceRect = new Rectangle(1 + frame * 81, 1 + idx * 81, 80, 80), Texture = _blackSpritesheet };
-            _lst.Add(spr);
+            _sprites.Add(spr);
             return spr;
         }
 
