@@ -9,7 +9,7 @@ namespace Picross.Libwp8.Resources.LevelIO.Readonly
     /// </summary>
     public class CongratsRepository
     {
-        private readonly Random _r = new Random();
+        private readonly Random _random = new Random();
 
         /// <summary>
         /// Strings are read once when the singleton is created, so a later language change does not
@@ -35,7 +35,7 @@ namespace Picross.Libwp8.Resources.LevelIO.Readonly
         public string GetRandomCongratulation()
         {
             // Next's upper bound is exclusive, so every index from 0 to 8 can come out.
-            return _congrats[_r.Next(_congrats.Count)];
+            return _congrats[_random.Next(_congrats.Count)];
         }
     }
 }
