@@ -160,8 +160,7 @@ namespace Picross.Libwp8.Resources.LevelIO.Volatile
         public static string GetAppVersion()
         {
             var context = global::Android.App.Application.Context;
-            var appVersion = context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
-            return appVersion;
+            return context.PackageManager.GetPackageInfo(context.PackageName, 0).VersionName;
         }
         public void AddPackTimer(string packId, DateTime time)
         {

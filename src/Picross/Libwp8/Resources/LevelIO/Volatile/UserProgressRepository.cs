@@ -56,14 +56,13 @@ namespace Picross.Libwp8.Resources.LevelIO.Volatile
         public void Save(UserProgressRow row)
         {
             UserProgressRow match = _states.FirstOrDefault(q => q.LevelId == row.LevelId);
-            UserProgressRow obj = row;
             // Reference comparison: saving the same instance already in the list skips the swap
             // but still writes the file.
-            if (match != obj)
+            if (match != row)
             {
                 if (match != null)
                     _states.Remove(match);
-                _states.Add(obj);
+                _states.Add(row);
             }
 
             // Every save rewrites the whole file, so cost grows with the number of stored levels.
