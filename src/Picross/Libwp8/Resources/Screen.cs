@@ -64,7 +64,6 @@ namespace Picross.Libwp8.Resources
 
 		public void SetImagePostfix()
 		{
-			string postfix = string.Empty;
 		}
 	}
 
