@@ -347,8 +347,8 @@ namespace PicrossLib.Selection
 	    private Vector2 _backlightScale;
 	    private short _backlightPositionIndex;
 	    private bool _highlighted;
-	    private readonly float _b1;
-	    private readonly float _b2;
+	    private readonly float _firstSectorEndAngle;
+	    private readonly float _secondSectorEndAngle;
 
 	    public CellActionInputHandler(Rectangle selectedRect, Vector2 lastTouch, Texture2D selectionTexture, Texture2D backlightTexture, GameContext ctx, 
 			TextureUIElement cross, Viewport viewPort)
@@ -370,10 +370,10 @@ namespace PicrossLib.Selection
 			//Define the bounding point
 			CalculateDisplayPosition();
 
-	        _b1 = 120f;
+	        _firstSectorEndAngle = 120f;
 	        // The sectors split at 120 and 240 degrees of the angle computed in OnMoved and
 	        // OnReleased.
-	        _b2 = 2f*_b1;
+	        _secondSectorEndAngle = 2f*_firstSectorEndAngle;
         }
 
         private void CalculateDisplayPosition()
@@ -437,11 +437,11 @@ namespace PicrossLib.Selection
 	        _highlighted = true;
 
 			// A value of exactly 0 or below falls into the last sector, as in OnReleased.
-			if(angle>0 && angle< _b1)//first position
+			if(angle>0 && angle< _firstSectorEndAngle)//first position
 			{
 				_backlightPositionIndex = 0;
 			}
-			else if(angle>= _b1 && angle<= _b2)
+			else if(angle>= _firstSectorEndAngle && angle<= _secondSectorEndAngle)
 			{
 				_backlightPositionIndex = 1;
 			}
@@ -466,11 +466,11 @@ namespace PicrossLib.Selection
 
 			var angle = Math.Atan2(displayVector.Y, displayVector.X) * 180 / Math.PI + 180 - 90;
 
-			if (angle > 0 && angle < _b1)//first position
+			if (angle > 0 && angle < _firstSectorEndAngle)//first position
 			{
 				PerformSelect(GameField.CellState.White);
 			}
-			else if (angle >= _b1 && angle <= _b2)
+			else if (angle >= _firstSectorEndAngle && angle <= _secondSectorEndAngle)
 			{
 				PerformSelect(GameField.CellState.None);
 			}
