@@ -70,7 +70,7 @@ namespace PicrossLib.Selection
         /// Time of the first Update call; used to open the action pad on its own once the user
         /// stays idle.
         /// </summary>
-        private TimeSpan? _naTime;
+        private TimeSpan? _firstUpdateTime;
         private readonly Vector2 _lastTouch;
         /// <summary>
         /// Counter value; starts at 1 because the run always holds at least the start cell.
@@ -175,16 +175,16 @@ namespace PicrossLib.Selection
         /// </summary>
         public override void Update(TimeSpan time, TimeSpan elapsedTime)
         {
-            if (_naTime == null)
+            if (_firstUpdateTime == null)
             {
-                _naTime = time;
+                _firstUpdateTime = time;
             }
             else
             {
                 if(!_userIsActing)
 				{
 					Factory.ShowCrossButton();
-                    var span = time - _naTime;
+                    var span = time - _firstUpdateTime;
                     if (span > TimeSpan.FromSeconds(.7))
                     {
                         ChangeState(Factory.CreatePickAction(_rect, _lastTouch));
