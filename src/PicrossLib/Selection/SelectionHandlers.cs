@@ -254,7 +254,7 @@ namespace PicrossLib.Selection
 			_offset = new Vector2(_size.X/2, _size.Y/2);
         }
 
-		private BoardCellUiElement FindCellAtPosition2(TouchLocation touch)
+		private BoardCellUiElement FindCellAtAdjustedPosition(TouchLocation touch)
 		{
 			var adjustment = GetThumbAdjustment(touch.Position);
             return FindCellAtPosition(touch.Position + adjustment);
@@ -262,7 +262,7 @@ namespace PicrossLib.Selection
 
 		public override void OnPressed(TouchLocation touch)
         {
-	        SetCurrentCell(FindCellAtPosition2(touch));
+	        SetCurrentCell(FindCellAtAdjustedPosition(touch));
         }
 
 	    private void SetCurrentCell(BoardCellUiElement cell)
@@ -303,7 +303,7 @@ namespace PicrossLib.Selection
 
                 _crossPointer.SetDrawingRect(new Rectangle((int)newOffset.X, (int)newOffset.Y, cellRect.Width, cellRect.Height));
             }
-            SetCurrentCell(FindCellAtPosition2(touch));
+            SetCurrentCell(FindCellAtAdjustedPosition(touch));
         }
 
         public override void OnReleased(TouchLocation touch)
