@@ -337,7 +337,7 @@ namespace PicrossLib.Selection
 		private readonly TextureUIElement _cross;
 	    private Vector2 _displayPoint;
 	    private Vector2 _lastTouch;
-	    private Vector2 _sizeVector;
+	    private Vector2 _halfSize;
 	    private Vector2 _gamepadPosition;
 	    private double _radiusSq;
 	    private Vector2 _gamePadSize;
@@ -381,7 +381,7 @@ namespace PicrossLib.Selection
 	        var screenWidth =Singletons.Screen.VirtualSize.X;
 	        var screenHeight = Singletons.Screen.VirtualSize.Y;
 
-	        _sizeVector = new Vector2(_gamePadSize.X / 2, _gamePadSize.Y / 2);
+	        _halfSize = new Vector2(_gamePadSize.X / 2, _gamePadSize.Y / 2);
 	        // The pad is taken as a circle whose radius is half its width, whatever its height.
 	        _radiusSq = Math.Pow(_gamePadSize.X / 2, 2);
 
@@ -390,26 +390,26 @@ namespace PicrossLib.Selection
 
 				// The center is clamped so the whole pad stays inside the virtual screen; if the
 				// pad is wider than the screen, the left-edge clamp wins.
-				if (x + _sizeVector.X > screenWidth)
-					x = screenWidth - _sizeVector.X;
-				if (x - _sizeVector.X < 0)
-					x = _sizeVector.X;
+				if (x + _halfSize.X > screenWidth)
+					x = screenWidth - _halfSize.X;
+				if (x - _halfSize.X < 0)
+					x = _halfSize.X;
 
-				if (y + _sizeVector.Y > screenHeight)
-					y = screenHeight - _sizeVector.Y;
-				if (y - _sizeVector.Y < 0)
-					y = _sizeVector.Y;
+				if (y + _halfSize.Y > screenHeight)
+					y = screenHeight - _halfSize.Y;
+				if (y - _halfSize.Y < 0)
+					y = _halfSize.Y;
 
 			//Update display point
 	        _displayPoint = new Vector2(x, y);
 
-	        _gamepadPosition = _displayPoint - _sizeVector;
+	        _gamepadPosition = _displayPoint - _halfSize;
 
 			// Backlight spots, one per sector, in the same index order OnMoved uses: 0, 1, 2.
 			_backlightPosition = new[]
 			{
-				new Vector2(_gamepadPosition.X + _sizeVector.X, _gamepadPosition.Y),
-                new Vector2(_gamepadPosition.X + _sizeVector.X/2, _gamepadPosition.Y+ _sizeVector.Y),
+				new Vector2(_gamepadPosition.X + _halfSize.X, _gamepadPosition.Y),
+                new Vector2(_gamepadPosition.X + _halfSize.X/2, _gamepadPosition.Y+ _halfSize.Y),
                 _gamepadPosition
 			};
         }
