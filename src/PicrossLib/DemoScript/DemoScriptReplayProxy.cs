@@ -37,11 +37,11 @@ namespace PicrossLib.DemoScript
         /// <summary>
         /// Size of one board cell in pixels. For a 500x500 anchor it is (100, 100).
         /// </summary>
-        private readonly Vector2 _r;
+        private readonly Vector2 _cellSize;
         /// <summary>
         /// Pixel position of the board's top-left corner.
         /// </summary>
-        private readonly Vector2 _a;
+        private readonly Vector2 _boardOrigin;
         private readonly SpriteFont _guideButtonFont;
 
         /// <summary>
@@ -54,8 +54,8 @@ namespace PicrossLib.DemoScript
             _contentManager = contentManager;
             _mainScreen = mainScreen;
 
-            _r = new Vector2(anchor.Width/5f, anchor.Height/5f);
-            _a = new Vector2(anchor.Left, anchor.Top);
+            _cellSize = new Vector2(anchor.Width/5f, anchor.Height/5f);
+            _boardOrigin = new Vector2(anchor.Left, anchor.Top);
 
             Script();
         }
@@ -64,7 +64,7 @@ namespace PicrossLib.DemoScript
         /// Maps board units (0..5 per axis) to screen pixels. For example, (3.68, 0.31) on a
         /// 500x500 anchor at (20, 100) gives (388, 131).
         /// </summary>
-        private Vector2 Translate(Vector2 v) { return v * _r + _a; }
+        private Vector2 Translate(Vector2 v) { return v * _cellSize + _boardOrigin; }
 
         public RecordedAction FindNext<T>()
         {
