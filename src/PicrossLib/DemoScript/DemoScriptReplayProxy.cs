@@ -147,7 +147,7 @@ namespace PicrossLib.DemoScript
             NextHandler.Update(time, elapsedTime);
         }
 
-        private TimeSpan Mul(TimeSpan elapsedTime, int time) { return TimeSpan.FromSeconds(elapsedTime.TotalSeconds*time); }
+        private TimeSpan Mul(TimeSpan span, int factor) { return TimeSpan.FromSeconds(span.TotalSeconds*factor); }
 
         /// <summary>
         /// Fluent setter: chains the wrapped handler and returns this proxy.
