@@ -27,8 +27,8 @@ namespace PicrossLib.DemoScript
 
 		private void Write(string command, TouchLocation touch)
 		{
-			var timeFromInit = System.DateTime.Now - _lastStepTime;
-			var line = ScriptLine (timeFromInit, command, touch);
+			var timeFromLastStep = System.DateTime.Now - _lastStepTime;
+			var line = ScriptLine (timeFromLastStep, command, touch);
 			// Repeated identical lines collapse into one; only a changed line updates the last
 			// step and its time.
 			if (line != _lastStep) 
