@@ -35,12 +35,11 @@ namespace PicrossLib
 
         public void Update(IUserInputHandler h, ITouchCollection touchCollection)
         {
-            ITouchCollection tc = touchCollection;
             TouchLocation touch;
             if (_currentTouchId != null)
             {
                 // We are in some state, process current touch
-                if (tc.FindById(_currentTouchId.Value, out touch))
+                if (touchCollection.FindById(_currentTouchId.Value, out touch))
                 {
                     if (touch.State == TouchLocationState.Moved)
                         h.OnMoved(touch);
@@ -61,7 +60,7 @@ namespace PicrossLib
             else
             {
                 // We are in idle state, find new touch
-                foreach (var item in tc)
+                foreach (var item in touchCollection)
                 {
                     // Only a touch in the Pressed state starts tracking; a finger already down
                     // when idle begins is skipped.

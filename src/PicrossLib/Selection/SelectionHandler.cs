@@ -79,8 +79,7 @@ namespace PicrossLib.Selection
             float k = (position.X - rect.Left) / rect.Width;
             // Offset from -80 to +80 in x and always 80 up; for example, the field's centre gives
             // (0, -80).
-            Vector2 result = new Vector2(k * 160 - 80, -80);
-			return result;
+            return new Vector2(k * 160 - 80, -80);
 		}
 
         public void Reset()
