@@ -204,7 +204,7 @@ namespace PicrossLib.Selection
                 // The counter background is placed at the finger minus a configured offset, then
                 // shifted so its center lines up with the text center.
                 var backgroundPoint = _hintPosition.Value - offsetRect;
-                var hintMeasures = (Vector2)_hintFont.MeasureString(hintText);
+                var hintMeasures = _hintFont.MeasureString(hintText);
 
                 var bgRectCenterOffset = new Vector2(bgRect.X/2, bgRect.Y/2);
                 var hintRectCenterOffset = hintMeasures/2;
