@@ -142,7 +142,6 @@ namespace PicrossLib.Selection
             // Width and height are inclusive, so a one-cell run is 1x1, never 0.
             _rect = new Rectangle(l, t, r - l + 1, b - t + 1);
 
-            var hasRectChanged = _rect != _previousRect;
             _previousRect = _rect;
             
             PicrossGridElement.SetSelectionRect(_rect);
