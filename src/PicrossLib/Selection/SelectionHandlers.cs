@@ -247,8 +247,8 @@ namespace PicrossLib.Selection
 	        _playScreen = playScreen;
 	        _crossButton = crossButton;
 	        _crossPointer = crossButton.Clone();
-		    var cellRect = _crossPointer.GetDrawingRect();
-		    _size = new Vector2(cellRect.Width, cellRect.Height);
+		    var pointerRect = _crossPointer.GetDrawingRect();
+		    _size = new Vector2(pointerRect.Width, pointerRect.Height);
 			// Half the pointer size, so the pointer is centered on the adjusted touch point.
 			_offset = new Vector2(_size.X/2, _size.Y/2);
         }
@@ -295,12 +295,12 @@ namespace PicrossLib.Selection
                 // both rely on this flag.
                 _crossButton.Disabled = true;
 
-                var newOffset = touch.Position - _offset + GetThumbAdjustment(touch.Position);
-                _playScreen.CrossCurrentPosition = newOffset;
+                var pointerPosition = touch.Position - _offset + GetThumbAdjustment(touch.Position);
+                _playScreen.CrossCurrentPosition = pointerPosition;
 
-                var cellRect = _crossPointer.GetDrawingRect();
+                var pointerRect = _crossPointer.GetDrawingRect();
 
-                _crossPointer.SetDrawingRect(new Rectangle((int)newOffset.X, (int)newOffset.Y, cellRect.Width, cellRect.Height));
+                _crossPointer.SetDrawingRect(new Rectangle((int)pointerPosition.X, (int)pointerPosition.Y, pointerRect.Width, pointerRect.Height));
             }
             SetCurrentCell(FindCellAtAdjustedPosition(touch));
         }
