@@ -100,7 +100,6 @@ namespace Picross.Screens
             _ctx = new GameContext { View = this, Helper = this, };
 
             _uiTree = new UiTree();//модель игрового экрана
-            var content = ScreenManager.Game.Content;
 
             _gameLevelInfo = Singletons.LevelsRepository.ById(_levelId);
 
@@ -276,8 +275,7 @@ namespace Picross.Screens
 
         public override void Draw(GameTime gameTime)
             {
-            SpriteBatch spriteBatch = null;
-            spriteBatch = ScreenManager.SpriteBatch;
+            SpriteBatch spriteBatch = ScreenManager.SpriteBatch;
 
             ScreenManager.SpriteBatch.BeginP(transformation:ScreenManager.ScaleMatrix);
 
@@ -489,7 +487,7 @@ namespace Picross.Screens
                     // This is set after hidePleaseReview, so a later tombstone records that the
                     // results screen should be shown.
                     _navigateToLevelSolvedScreen = true;
-                    var rate = new RateApp();
+                    new RateApp();
                 };
 
             var rateNowButtonText =
