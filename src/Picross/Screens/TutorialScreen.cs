@@ -262,30 +262,30 @@ namespace Picross.Screens
             {
                 // The first index runs over SizeX, the same order in which PuzzleColorsAnimation
                 // fills the array.
-                for (int yInd = 0; yInd < _gameLevelInfo.Field.SizeX; yInd++)
+                for (int x = 0; x < _gameLevelInfo.Field.SizeX; x++)
                 {
-                    for (int xInd = 0; xInd < _gameLevelInfo.Field.SizeY; xInd++)
+                    for (int y = 0; y < _gameLevelInfo.Field.SizeY; y++)
                     {
-                        if (_puzzleColorsAnimation[yInd, xInd] != null)
+                        if (_puzzleColorsAnimation[x, y] != null)
                         {
                             _colorAnimationInProcess = false;
-                            if (!_puzzleColorsAnimation[yInd, xInd].Started)
+                            if (!_puzzleColorsAnimation[x, y].Started)
                             {
-                                _puzzleColorsAnimation[yInd, xInd].Start(gameTime);
+                                _puzzleColorsAnimation[x, y].Start(gameTime);
                             }
-                            if (!_puzzleColorsAnimation[yInd, xInd].Done)
+                            if (!_puzzleColorsAnimation[x, y].Done)
                             {
-                                _puzzleColorsAnimation[yInd, xInd].Update(gameTime);
-                                if (!_puzzleColorsAnimation[yInd, xInd].Done)
+                                _puzzleColorsAnimation[x, y].Update(gameTime);
+                                if (!_puzzleColorsAnimation[x, y].Done)
                                 {
                                     // _nextColor is written by the animation's callback during the
                                     // Update just above, so it holds this cell's current colour.
-                                    _picrossGrid.SetTintColor(yInd, xInd, _nextColor);
+                                    _picrossGrid.SetTintColor(x, y, _nextColor);
                                     _colorAnimationInProcess = true;
                                 }
                                 else
                                 {
-                                    _puzzleColorsAnimation[yInd, xInd] = null;
+                                    _puzzleColorsAnimation[x, y] = null;
                                 }
                             }
                         }
