@@ -501,9 +501,9 @@ namespace Picross.Screens
         /// <summary>
         /// Gives a state array with the same shape as the hints, with every number set to blink.
         /// </summary>
-        GameField.HintState[][] AllHighlighted(int[][] colHints)
+        GameField.HintState[][] AllHighlighted(int[][] hints)
         {
-            return colHints.Select(q =>
+            return hints.Select(q =>
             {
                 return q.Select(v => GameField.HintState.Blinking).ToArray();
             }).ToArray();
