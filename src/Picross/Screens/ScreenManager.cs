@@ -85,11 +85,11 @@ namespace Picross.Screens
             }
         }
 
-        public void ResetActivityDetect(float delay = 1)
+        public void ResetActivityDetect(float delay = _unlockDelay)
         {
             // The default of 1 means the standard delay, so passing exactly 1 never stores a
             // custom value.
-            if (delay != 1)
+            if (delay != _unlockDelay)
             {
                 _alternativeUnlockDelay = delay;
             }
@@ -110,7 +110,7 @@ namespace Picross.Screens
                 // The value is in frames per second and TimeSpan ticks are 100 ns, so 60 gives
                 // 166666 ticks (about 16.7 ms) and 40 gives 250000 ticks (25 ms). A value of zero
                 // would throw on the division.
-                Game.TargetElapsedTime = new TimeSpan(10000000 / value);
+                Game.TargetElapsedTime = new TimeSpan(TimeSpan.TicksPerSecond / value);
             }
         }
 
