@@ -19,12 +19,12 @@ namespace Picross.Screens
     public class ScreenManager : DrawableGameComponent
     {
         private const float _unlockDelay = 1;
-        public const long HighTargetElapsedTime = 60;
-        public const long LowTargetElapsedTime = 40;
+        public const long HighFrameRate = 60;
+        public const long LowFrameRate = 40;
         public const int TransitionTime = 150;
         private bool _activityDetected;
         private float? _alternativeUnlockDelay;
-        private long _targetElapsedTime;
+        private long _frameRate;
         private InputManager _inputManager;
         private bool _isInitialized;
         private SpriteBatch _spriteBatch;
@@ -93,7 +93,7 @@ namespace Picross.Screens
             {
                 _alternativeUnlockDelay = delay;
             }
-            SetTargetElapsedTime(HighTargetElapsedTime);
+            SetTargetElapsedTime(HighFrameRate);
             ActivityDetected = true;
         }
 
@@ -104,9 +104,9 @@ namespace Picross.Screens
 
         public void SetTargetElapsedTime(long value)
         {
-            if (_targetElapsedTime != value)
+            if (_frameRate != value)
             {
-                _targetElapsedTime = value;
+                _frameRate = value;
                 // The value is in frames per second and TimeSpan ticks are 100 ns, so 60 gives
                 // 166666 ticks (about 16.7 ms) and 40 gives 250000 ticks (25 ms). A value of zero
                 // would throw on the division.
@@ -260,11 +260,11 @@ namespace Picross.Screens
             {
                 // When idle the frame is not drawn and the update rate drops to the low value.
                 Game.SuppressDraw();
-                SetTargetElapsedTime(LowTargetElapsedTime);
+                SetTargetElapsedTime(LowFrameRate);
                 return;
             }
 
-            SetTargetElapsedTime(HighTargetElapsedTime);
+            SetTargetElapsedTime(HighFrameRate);
             }
         }
         }
