@@ -204,7 +204,7 @@ namespace Picross.Tests
                 // Solved: the solved dialog in its replay mode; its left button closes it.
                 ChooseSteps.TapLevel(driver, 5);
                 driver.Screen<LevelSolvedScreen>();
-                driver.Tap(ChooseSteps.Center(new LevelSolvedScreenMao(new Vector2(480, 800)).Build()["left_button"]));
+                driver.Tap(ChooseSteps.Center(new LevelSolvedScreenMap(new Vector2(480, 800)).Build()["left_button"]));
                 Assert.Same(list, driver.Screen<LevelSelectionScreen>());
                 Assert.Equal(LevelProgress.Solved, Singletons.UserProgressRepository.GetById("boat").LevelProgress);
             }

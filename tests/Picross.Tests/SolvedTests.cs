@@ -12,7 +12,7 @@ namespace Picross.Tests
 {
     public class SolvedTests
     {
-        private static readonly ScreenMap SolvedMap = new LevelSolvedScreenMao(new Vector2(480, 800)).Build();
+        private static readonly ScreenMap SolvedMap = new LevelSolvedScreenMap(new Vector2(480, 800)).Build();
         private static readonly ScreenMap DialogMap = new TextModalDialogMap(new Vector2(480, 800)).Build();
 
         /// <summary>

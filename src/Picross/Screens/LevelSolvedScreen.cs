@@ -79,7 +79,7 @@ namespace Picross.Screens
             _sb = ScreenManager.SpriteBatch;
 
             var vp = ScreenManager.GraphicsDevice.Viewport;
-            var winScreenMap = new LevelSolvedScreenMao(new Vector2(vp.Width, vp.Height)).Build();
+            var winScreenMap = new LevelSolvedScreenMap(new Vector2(vp.Width, vp.Height)).Build();
             _dialogMap = new ModalDialogMap(new Vector2(vp.Width, vp.Height)).Build();
 
             _border = LoadTexture(ResourcesStrings.SharedTextures.Square2Px);

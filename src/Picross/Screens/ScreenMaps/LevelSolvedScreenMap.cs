@@ -3,9 +3,9 @@ using System;
 
 namespace Picross.Screens.ScreenMaps
 {
-    public class LevelSolvedScreenMao : ScreenMapBase
+    public class LevelSolvedScreenMap : ScreenMapBase
     {
-        public LevelSolvedScreenMao(Vector2 realResolution)
+        public LevelSolvedScreenMap(Vector2 realResolution)
             : base(realResolution)
         {
         }
