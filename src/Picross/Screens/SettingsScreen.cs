@@ -146,12 +146,12 @@ namespace Picross.Screens
                                     maxBodyWidth)
                                     .SplitTextByWidth()
                             };
-                var feedbackButtonTexture = LoadTexture(Singletons.ResourcesStrings.SettingsScreenTextures.Rate);
-                var feedbackButton =
-                    new TextureButton(feedbackButtonTexture, ButtonBacklight, element_button_1.Position,
+                var rateButtonTexture = LoadTexture(Singletons.ResourcesStrings.SettingsScreenTextures.Rate);
+                var rateButton =
+                    new TextureButton(rateButtonTexture, ButtonBacklight, element_button_1.Position,
                         element_button_1.Size, ScreenManager.SpriteBatch);
-                feedbackButton.OnTap += RateButtonOnOnTap;
-                var scrollElement = new BaseVerticalScrollElement(_spriteBatch, container, texts, new[] { feedbackButton });
+                rateButton.OnTap += RateButtonOnOnTap;
+                var scrollElement = new BaseVerticalScrollElement(_spriteBatch, container, texts, new[] { rateButton });
                 var verticalScrollItem = new WidgetVerticalScrollItem(_spriteBatch, scrollElement,
                     element_bg.Size.Y);
                 _verticalScroll.AddVerticalScrollItem(verticalScrollItem);
