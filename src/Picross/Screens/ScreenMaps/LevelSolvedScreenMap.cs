@@ -25,14 +25,14 @@ namespace Picross.Screens.ScreenMaps
 
             // One value is both preview side and border length, so the borders frame the preview
             // exactly.
-            var baseOffset = 340;
+            var previewSize = 340;
 			var yOffset = -25;
-            Element("level_preview", Sz(baseOffset, baseOffset, ScaleMode.Stretch).Center().Adjust(0, yOffset));
+            Element("level_preview", Sz(previewSize, previewSize, ScaleMode.Stretch).Center().Adjust(0, yOffset));
 			// Half-offsets from centre put each border on an edge of the preview; 340/2 = 170.
-			Element("left_border", Sz(2, baseOffset, ScaleMode.Stretch).Center().Adjust(-baseOffset / 2, yOffset));
-			Element("right_border", Sz(2, baseOffset, ScaleMode.Stretch).Center().Adjust(baseOffset / 2, yOffset));
-            Element("top_border", Sz(baseOffset, 2, ScaleMode.Stretch).Center().Adjust(0, -baseOffset / 2 + yOffset));
-            Element("bottom_border", Sz(baseOffset, 2, ScaleMode.Stretch).Center().Adjust(0, baseOffset / 2 + yOffset));
+			Element("left_border", Sz(2, previewSize, ScaleMode.Stretch).Center().Adjust(-previewSize / 2, yOffset));
+			Element("right_border", Sz(2, previewSize, ScaleMode.Stretch).Center().Adjust(previewSize / 2, yOffset));
+            Element("top_border", Sz(previewSize, 2, ScaleMode.Stretch).Center().Adjust(0, -previewSize / 2 + yOffset));
+            Element("bottom_border", Sz(previewSize, 2, ScaleMode.Stretch).Center().Adjust(0, previewSize / 2 + yOffset));
 
             Element("txt_msg2", Sz(480, 50).Top().Left().Adjust(0, 577));
 
