@@ -250,7 +250,7 @@ namespace Picross.Screens {
 		/// stored as passed.
 		/// </summary>
 		protected GameResourcesContainer LoadGameResources(ElementPlacementInfo counterBgPlacement, ElementPlacementInfo counterTextOffset, ElementPlacementInfo counterOffset) {
-			var resourcesContainer = new GameResourcesContainer {
+			return new GameResourcesContainer {
 				HintFontSmall = LoadFont(ResourcesStrings.Fonts.PtSansRegular12),
 				HintFontMedium = LoadFont(ResourcesStrings.Fonts.PtSansRegular20),
 				HintFontLarge = LoadFont(ResourcesStrings.Fonts.PtSansRegular24),
@@ -272,7 +272,6 @@ namespace Picross.Screens {
 				},
 				BoardSprites = new BoardSprites(LoadTexture(ResourcesStrings.PlayScreenTextures.MarksSpritesheet),LoadTexture(ResourcesStrings.PlayScreenTextures.BlackSpritesheet))
 			};
-			return resourcesContainer;
 		}
 	}
 }

@@ -207,7 +207,6 @@ namespace Picross.Screens
                 {
                     UserProgressRow progress = UserProgressRepository.GetById(nextLevelId);
 
-                    Action exitScreensAction = null;
                     var playScreen = OpenedScreens.PlayScreen[OpenedScreens.firstOpenedPlayScreen];
                     // An unfinished next level asks whether to restart or continue; otherwise it
                     // opens straight away.
@@ -250,7 +249,7 @@ namespace Picross.Screens
                     else
                     {
                         ScreenManager.ReplaceScreen(this, new PlayScreen(nextLevelId),
-                            exitScreensAction ?? (() => OpenedScreens.ExitScreen(playScreen, true)));
+                            () => OpenedScreens.ExitScreen(playScreen, true));
                     }
                 }
                 else

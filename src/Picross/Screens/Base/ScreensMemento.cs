@@ -47,8 +47,7 @@ namespace Picross.Screens.Base
             IEnumerable<string> screens = (IEnumerable<string>)_stateStorage["Screens"];
             // Type.GetType is called with throwOnError true, so an unknown stored type name throws
             // instead of being skipped.
-            var screensList = screens.Select(q => Type.GetType(q, true)).ToList();
-            return screensList;
+            return screens.Select(q => Type.GetType(q, true)).ToList();
         }
 
         public void Begin()
