@@ -31,9 +31,9 @@ namespace Picross.Screens.Base
             return new ScreenMemento(gameScreen.GetType().FullName, this);
         }
 
-        public void Store(string s, object value)
+        public void Store(string key, object value)
         {
-            _stateStorage[s] = value;
+            _stateStorage[key] = value;
         }
 
         public T Read<T>(string key)
