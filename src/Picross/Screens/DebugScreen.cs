@@ -77,7 +77,7 @@ namespace Picross.Screens
                 hidePleaseReview();
                 // The RateApp instance is only constructed and not used further; any effect comes
                 // from its constructor.
-                var rate = new MobilePlatformSpecific.RateApp();
+                new MobilePlatformSpecific.RateApp();
             });
 
             var buttonText2 = new TextInfo(new ElementPlacementInfo(new Vector2(0, 0), new Vector2(100, 250)), Singletons.Strings.PleaseRateDialogNotRate, FontPtSansRegular28, Color.Blue);

@@ -45,7 +45,6 @@ namespace Picross.Screens
             base.LoadContent();
 
             _viewport = ScreenManager.GraphicsDevice.Viewport;
-            var content = ScreenManager.Game.Content;
 
             _background = LoadTexture(ResourcesStrings.SharedTextures.Bg);
             _firework = LoadTexture(ResourcesStrings.MainMenuScreenTextures.Firework);
