@@ -9,7 +9,7 @@ namespace PicrossLib.Selection
     public class UndoQueue
     {
         private readonly GameContext _ctx;
-        private readonly List<BoardCommand> _lst = new List<BoardCommand>();
+        private readonly List<BoardCommand> _commands = new List<BoardCommand>();
 
         public UndoQueue(GameContext ctx)
         {
@@ -19,23 +19,23 @@ namespace PicrossLib.Selection
         public void UndoLast()
         {
             // Undo on an empty queue does nothing.
-            if (!_lst.Any())
+            if (!_commands.Any())
                 return;
-            var popped = _lst[_lst.Count - 1];
-            _lst.RemoveAt(_lst.Count-1);
+            var popped = _commands[_commands.Count - 1];
+            _commands.RemoveAt(_commands.Count-1);
             popped.Undo(_ctx);
         }
 
 	    public void Add(BoardCommand cmd)
         {
-            _lst.Add(cmd);
+            _commands.Add(cmd);
             cmd.Apply(_ctx);
         }
 
 
 		public BoardCommandMemento[] GetMemento()
 	    {
-			return _lst.Select(q => q.GetMemento()).ToArray();
+			return _commands.Select(q => q.GetMemento()).ToArray();
 	    }
 
 	    /// <summary>
@@ -44,7 +44,7 @@ namespace PicrossLib.Selection
 	    /// </summary>
 	    public void AddSilent(IEnumerable<BoardCommandMemento> boardCommands)
 	    {
-		    _lst.AddRange(boardCommands.Select(q => BoardCommand.RestoreFromMemento(q)));
+		    _commands.AddRange(boardCommands.Select(q => BoardCommand.RestoreFromMemento(q)));
 
 	    }
     }
