@@ -52,7 +52,7 @@ namespace PicrossLib
             PicrossGridElement.SetColHints(_field.ColHints);
             PicrossGridElement.SetRowHints(_field.RowHints);
             PicrossGridElement.UpdateLayout();
-            PicrossGridElementBuilder.UpdateCellAndHintStatesFormField(PicrossGridElement, _field);
+            PicrossGridElementBuilder.UpdateCellAndHintStatesFromField(PicrossGridElement, _field);
         }
 
         /// <summary>

@@ -370,7 +370,7 @@ namespace Picross.Screens
 
             // Cell and hint visuals are rebuilt from the game field every frame, after the
             // handlers have had their chance to change it.
-            PicrossGridElementBuilder.UpdateCellAndHintStatesFormField(_uiTree.RootVisual.PicrossGridElement, _ctx.GameField);
+            PicrossGridElementBuilder.UpdateCellAndHintStatesFromField(_uiTree.RootVisual.PicrossGridElement, _ctx.GameField);
 
             base.Update(gameTime, otherScreenHasFocus, coveredByOtherScreen);
             }

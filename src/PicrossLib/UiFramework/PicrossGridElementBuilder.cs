@@ -8,7 +8,7 @@ namespace PicrossLib.UiFramework
         /// <summary>
         /// Copies every cell and takes over the field's hint states.
         /// </summary>
-        public static void UpdateCellAndHintStatesFormField(PicrossGridElement grid, GameField field)
+        public static void UpdateCellAndHintStatesFromField(PicrossGridElement grid, GameField field)
         {
             for (var x = 0; x < field.Field.SizeX; x++)
             {
